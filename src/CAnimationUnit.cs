@@ -154,6 +154,7 @@ public class CAnimationUnit
         // duplicates by name are allowed.
         for (int i = 0; i < m_listClipEvent.Count; i++)
         {
+            bFF = false;
             if (m_listClipEvent[i].m_strParamSet != null && clipE.m_strParamSet != null && m_listClipEvent[i].m_strParamSet.Length == clipE.m_strParamSet.Length)
             {
                 bFF = true;
@@ -166,8 +167,6 @@ public class CAnimationUnit
                     }
                 }
             }
-            // bFF is not reset for each entry, so a match found on an earlier entry still counts
-            // for later ones with the same event ID.
             if (m_listClipEvent[i].m_strEventID == strEventID && bFF)
             {
                 bEE = true;

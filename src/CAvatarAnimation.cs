@@ -153,6 +153,18 @@ public class CAvatarAnimation
             if (unit != null) 
                 m_playList.Add(unit); 
         }
+        if ((!m_bIsPlaying || m_curAnimation.IsOver) && m_playList.Count > 0)
+            PlayNext();
+    }
+
+    // Takes the first queued clip off the queue and plays it.
+    private void PlayNext()
+    {
+        m_bIsPause = false;
+        m_curAnimation = m_playList[0];
+        m_playList.RemoveAt(0);
+        m_curAnimation.Reset();
+        PlayAniamtionClip();
     }
 
     //外部调用播放指定的动作名称
@@ -267,17 +279,15 @@ public class CAvatarAnimation
                 //播放结束触发回调
                 if (null != m_callback)
                     m_callback(uid);
+                // Then the next queued clip plays.
+                if (m_playList.Count > 0 && m_curAnimation.IsOver)
+                    PlayNext();
             }
             else
             {
                 if (!m_bIsPause)
                 {
-                    // Clips set to WrapMode.Loop are never timed here, so they never end and their
-                    // events never fire.
-                    if(m_curAnimation.wrapMode != WrapMode.Loop)
-                    {
-                        m_curAnimation.OnUpdate();
-                    }
+                    m_curAnimation.OnUpdate();
                 }
             }
         }

@@ -148,8 +148,8 @@ public class CJumpGlide : MonoBehaviour
         }
         else
         {
-            // Any type other than 1 sets only the line init flag and leaves m_isCurve as it was.
-            m_isInitLine = true;
+            // Any type other than 1 flies the straight line.
+            m_isCurve = false;
         }
     }
 

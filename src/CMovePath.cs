@@ -27,7 +27,7 @@ public class CMovePath : MonoBehaviour
             GameObject g = CCameraControl.GetInstance().mainCamera.gameObject;
             m_instance = (CMovePath)g.AddComponent<CMovePath>();
             // The mask is set only when the instance is first created; before that it stays -1.
-            m_tmpMapMask = LayerMask.NameToLayer("Map");
+            m_tmpMapMask = 1 << LayerMask.NameToLayer("Map");
 
         }
         return m_instance;
