@@ -26,6 +26,7 @@ public class SDKCallback : MonoBehaviour
     /// </summary>
     public void OnInitSuccess(string msg)
     {
+        Debug.Log("Login SDK init: " + msg);
         CMainProgram.GetInstance().CheckFirstPublish();
     }
 

@@ -82,4 +82,27 @@ public class StartupTests
         Assert.False(CMainProgram.GetInstance().enabled);
         Assert.DoesNotContain("main.lua ran", log.ToString());
     }
+
+    [Fact]
+    public void PlatformPackageAndSdkChooseTheBranch()
+    {
+        // Platform 5 skips the SDK and every check.
+        StringWriter log = Start(LocalServer);
+        GlobalPath.platform_macro = 5;
+        RunUntil(() => CMainProgram.GetInstance().enabled);
+        Assert.DoesNotContain("Hotfix check", log.ToString());
+
+        // A package that sends hotfix "0" turns the hotfix check off.
+        log = Start(FileServer("mygame", "{\"hotfix\":\"0\"}", "0"));
+        RunUntil(() => CMainProgram.GetInstance().enabled);
+        Assert.False(GlobalPath.hotfix_flag);
+        Assert.DoesNotContain("Hotfix check", log.ToString());
+
+        // With the login SDK, its Init answer goes on with the checks.
+        log = Start(LocalServer);
+        GlobalPath.IsInternalNotSDK = false;
+        RunUntil(() => CMainProgram.GetInstance().enabled);
+        Assert.Contains("Login SDK init: success", log.ToString());
+        Assert.Contains("Hotfix check", log.ToString());
+    }
 }
