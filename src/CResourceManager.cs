@@ -72,6 +72,12 @@ public class CResourceManager : MonoBehaviour
         else
         {
             info.data = info.isClone ? Object.Instantiate(asset) : asset;
+            // A clone keeps the asset's name, so the name finds it again (SoundPlayer removes
+            // itself by its object's name).
+            if (info.isClone)
+            {
+                info.data.name = info.name;
+            }
         }
         // A missing asset still calls back, with data left null.
         if (info.eventCall != null)

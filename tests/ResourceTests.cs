@@ -34,7 +34,7 @@ public class ResourceTests
         Assert.True(got[1].isTypeCom());
         Assert.Equal(7, got[1].param);
         Assert.NotSame(prefab, got[1].data);
-        Assert.Equal("hero(Clone)", got[1].data.name);
+        Assert.Equal("hero", got[1].data.name);
         Assert.Null(got[2].data);
         Assert.Contains("no asset none", log.ToString());
 

@@ -58,12 +58,14 @@ namespace YunvaIM
             response(resp);
         }
 
-        /// <summary>Copies the file to <voice folder>/uploaded/<fileId><ext>; answers its file:// url.</summary>
+        /// <summary>Copies the file to <voice folder>/uploaded/<fileId><ext>; answers its file:// url, or a failure when it cannot.</summary>
         public void UploadFileRequest(string filePath, string fileId, Action<ImUploadFileResp> response)
         {
             ImUploadFileResp resp = new ImUploadFileResp { fileid = fileId };
-            string target = Copy(filePath, Path.Combine(m_voicePath ?? ".", "uploaded", fileId + Path.GetExtension(filePath)));
-            if (target == null) { resp.result = Fail; resp.msg = "no such file: " + filePath; }
+            string target = null;
+            try { target = Copy(filePath, Path.Combine(m_voicePath ?? ".", "uploaded", fileId + Path.GetExtension(filePath))); }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) { resp.msg = e.Message; }
+            if (target == null) { resp.result = Fail; if (resp.msg == "") resp.msg = "no such file: " + filePath; }
             else resp.fileurl = new Uri(target).AbsoluteUri;
             response(resp);
         }
