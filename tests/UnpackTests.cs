@@ -10,8 +10,6 @@ using Xunit;
 
 public class UnpackTests
 {
-    private static readonly string Streaming = Application.streamingAssetsPath;
-    private static readonly string Server = GlobalPath.serverRoot;
 
     // Entries "name=text"; a name ending in "/" is a folder entry.
     private static string Zip(string dir, string file, params string[] entries)
@@ -93,7 +91,7 @@ public class UnpackTests
         TestWorld.Reset();
         string streaming = TestWorld.TempDir();
         string zip = Zip(streaming, "firstpublish.zip", "lua/main.lua=print(1)", "asset/x.txt=X");
-        string seen = null;
+        string seen = null, original = Application.streamingAssetsPath;
         try
         {
             Application.streamingAssetsPath = streaming;
@@ -110,7 +108,7 @@ public class UnpackTests
         }
         finally
         {
-            Application.streamingAssetsPath = Streaming;
+            Application.streamingAssetsPath = original;
         }
     }
 
@@ -122,7 +120,7 @@ public class UnpackTests
         Directory.CreateDirectory(hotfix);
         File.WriteAllText(Path.Combine(hotfix, "version.txt"), "2\n");
         Zip(hotfix, "2.zip", "lua/main.lua=new", "asset/a.txt=A");
-        string seen = null;
+        string seen = null, server = GlobalPath.serverRoot;
         try
         {
             GlobalPath.serverRoot = new Uri(Path.GetDirectoryName(Path.GetDirectoryName(hotfix))).AbsoluteUri + "/";
@@ -141,7 +139,7 @@ public class UnpackTests
         }
         finally
         {
-            GlobalPath.serverRoot = Server;
+            GlobalPath.serverRoot = server;
         }
     }
 }
