@@ -10,7 +10,6 @@ using Xunit;
 
 public class UnpackTests
 {
-
     // Entries "name=text"; a name ending in "/" is a folder entry.
     private static string Zip(string dir, string file, params string[] entries)
     {
