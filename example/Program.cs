@@ -39,6 +39,7 @@ public static class Program
     public static void Main()
     {
         new Thread(ReadBackKey) { IsBackground = true }.Start();
+        Console.WriteLine("Platform " + GlobalPath.platform_macro + ": " + (GlobalPath.IsInternalNotSDK ? "the game's own checks" : "the login SDK"));
         BuildScene();
         bool keyDown = false;
         PlayerLoop.Run(() =>
@@ -50,7 +51,7 @@ public static class Program
                 keyDown = !keyDown;
                 s_backPressed = false;
             }
-            if (Time.frameCount % 60 == 0)
+            if (Time.frameCount > 0 && Time.frameCount % 60 == 0)
             {
                 Console.WriteLine("frame " + Time.frameCount);
             }
