@@ -28,8 +28,8 @@ public class DeviceAndButtonTests
         Assert.True(ip == "" || !IPAddress.IsLoopback(IPAddress.Parse(ip)));
         Assert.Equal("", p.GetNetworkCode() + p.GetProvidersName() + p.GetReferer() + p.GetAdParam() + p.GetPayWay() + p.GetIDFA());
         Assert.Equal("", p.GetUserName());
-        p.SetUserName("xiaomi");
-        Assert.Equal("xiaomi", PhoneInfo.Instance.GetUserName());
+        p.SetUserName("store1");
+        Assert.Equal("store1", PhoneInfo.Instance.GetUserName());
     }
 
     [Fact]
