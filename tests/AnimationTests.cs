@@ -62,12 +62,13 @@ public class AnimationTests
 
         CAnimationUnit idle = am.GetAnimationUnit("idle");
         idle.wrapMode = WrapMode.Loop;
-        idle.AddClipEvent("step", "STEP", 0.2f, "left");
+        idle.AddClipEvent("step", "STEP", 0.2f, "left;foot");
+        SLua.LuaSvr.mainState.doString("function OnGameEvent(n, d, p) print('OnGameEvent', n, d, p[1], p[2], #p) end");
         int calls = 0;
         am.Play("idle", uid => calls++);
         Assert.Equal(WrapMode.Loop, ava.m_animation["idle"].wrapMode);
         TestWorld.Frames(33, 0.1f);
-        Assert.Equal(3, Count(log, "OnGameEvent\tSTEP\tme"));
+        Assert.Equal(3, Count(log, "OnGameEvent\tSTEP\tme\tleft\tfoot\t2\n"));
         Assert.Equal(0, calls);
     }
 

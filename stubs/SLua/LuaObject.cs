@@ -239,7 +239,10 @@ return H";
             pushValue(l, o == null ? null : (object)o);
         }
 
-        /// <summary>null as nil, bools, numbers and strings as Lua values, anything else as userdata.</summary>
+        /// <summary>
+        /// null as nil, bools, numbers and strings as Lua values, an array as a Lua table of its
+        /// items from 1, anything else as userdata.
+        /// </summary>
         public static void pushValue(IntPtr l, object o)
         {
             Lua L = Lua.FromIntPtr(l);
@@ -261,7 +264,18 @@ return H";
                     L.PushNumber(Convert.ToDouble(o));
                     return;
                 case TypeCode.Object:
-                    break;
+                    Array items = o as Array;
+                    if (items == null)
+                    {
+                        break;
+                    }
+                    L.CreateTable(items.Length, 0);
+                    for (int i = 0; i < items.Length; i++)
+                    {
+                        pushValue(l, items.GetValue(i));
+                        L.RawSetInteger(-2, i + 1);
+                    }
+                    return;
                 default:
                     L.PushInteger(Convert.ToInt64(o));
                     return;
