@@ -202,7 +202,9 @@ public class CAvatarAnimation
                 if (m_bIsPause)
                 {
                     m_bIsPause = false;
-                    m_animation.Play();
+                    // The paused clip goes on from where it was paused, not from the start.
+                    m_animation[m_curAnimation.name].time = m_curAnimation.m_fTimePlay;
+                    m_animation.Play(m_curAnimation.name);
                 }
             }
         }

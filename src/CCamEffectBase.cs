@@ -72,7 +72,7 @@ public class CCamEffectBase : MonoBehaviour
     #region 获取器
 
     public Material mat { get { return m_mat; } set { m_mat = value; } }
-    public bool isPlaying { get { return m_mat; } }
+    public bool isPlaying { get { return m_isPlaying; } }
     public bool isInit { get { return m_isInit; } }
 
     #endregion 获取器

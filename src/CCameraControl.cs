@@ -153,11 +153,11 @@ public class CCameraControl : MonoBehaviour {
             return;
         }
         if (m_timerId != 0) { SLua.LuaTimer.del(m_timerId); }
-        // Steps of 0.2 units: going from 10 to 11 gives 5 steps, ticked every 20 ms by the Lua
-        // timer.
+        // Steps of at most 0.2 units that end on the value: going from 10 to 11 gives 5 steps,
+        // from 10 to 10.5 gives 3 of 1/6 each, ticked every 20 ms by the Lua timer.
         float time = 0.2f;
         m_num = Mathf.CeilToInt(CMathX.Abs(pValue - m_distance) / time);
-        m_step = pValue > m_distance ? time : time * -1;
+        m_step = (pValue - m_distance) / m_num;
         // Any running tween is deleted first so only one timer changes m_distance.
         m_timerId = SLua.LuaTimer.add(SLua.LuaSvr.mainState.L, 0, 20, TweenDistance);
     }

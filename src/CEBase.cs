@@ -48,7 +48,7 @@ public class CEBase : MonoBehaviour
 
     public virtual void Stop()
     {
-
+        m_isPlay = false;
     }
 
     protected virtual void OnEffectPlay()

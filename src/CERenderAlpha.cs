@@ -78,10 +78,11 @@ public class CERenderAlpha : CEBase
     }
 
     /// <summary>
-    /// Stop sets alpha to 0, not back to `from`.
+    /// Stop ends playback and sets alpha to 0, not back to `from`.
     /// </summary>
     public override void Stop()
     {
+        base.Stop();
         for (int i = 0; i < m_length; i++)
         {
             if (m_material[i] && m_material[i].HasProperty(m_colorStr))

@@ -67,10 +67,11 @@ public class CERenderUV : CEBase
     }
 
     /// <summary>
-    /// Stop restores the `from` offset.
+    /// Stop ends playback and restores the `from` offset.
     /// </summary>
     public override void Stop()
     {
+        base.Stop();
         m_offset = from;
         for (int i = 0; i < m_length; i++)
         {

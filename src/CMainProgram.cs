@@ -82,9 +82,9 @@ public class CMainProgram : MonoBehaviour
             Debug.Log("GlobalPath.packageInfo ========================== " + GlobalPath.packageInfo) ;
 
             Dictionary<string, object> package = BestHTTP.JSON.Json.Decode(GlobalPath.packageInfo) as Dictionary<string, object>;
-            // Hotfixing is turned off only when the package explicitly sends "0"; a missing key
-            // leaves the flag as it was.
-            if (package.ContainsKey("hotfix") && package["hotfix"].ToString() == "0")
+            // Hotfixing is turned off only when the package explicitly sends "0"; a missing key, or
+            // a reply that is not a JSON object, leaves the flag as it was.
+            if (package != null && package.ContainsKey("hotfix") && package["hotfix"].ToString() == "0")
             {
                 GlobalPath.hotfix_flag = false;
             }
@@ -205,7 +205,8 @@ public class CMainProgram : MonoBehaviour
 	
 	void OnApplicationQuit()
 	{
-		m_mgrNet.Release();
+		// The network manager exists only once StartGame has run.
+		if (m_mgrNet != null) m_mgrNet.Release();
 	}
 
     /// <summary>

@@ -130,7 +130,35 @@ public class CUnpackManager : MonoBehaviour
         }
 
         m_unpacking = true;
-        StartCoroutine(CoroutineLoadFile());
+        StartCoroutine(CoroutineUnpackGuard(CoroutineLoadFile()));
+    }
+
+    /// <summary>
+    /// Runs an extraction step by step. An exception (a corrupt archive, a full disk) ends that
+    /// archive as failed: it is logged, its finishFunc is not called and its zip is kept, the
+    /// progress bar closes and the next queued archive starts.
+    /// </summary>
+    IEnumerator CoroutineUnpackGuard(IEnumerator routine)
+    {
+        while (true)
+        {
+            try
+            {
+                if (!routine.MoveNext())
+                {
+                    yield break;
+                }
+            }
+            catch (System.Exception e)
+            {
+                DB.LogError("Unpack fail: " + m_data.filePath + " " + e.Message);
+                m_data.finishFunc = null;
+                m_data.deleteZip = false;
+                UnpackFinish();
+                yield break;
+            }
+            yield return routine.Current;
+        }
     }
 
     IEnumerator CoroutineLoadFile()
@@ -152,7 +180,7 @@ public class CUnpackManager : MonoBehaviour
 
         yield return new WaitForEndOfFrame();
 
-        StartCoroutine(CoroutineUpackFiles(zipBytes));
+        StartCoroutine(CoroutineUnpackGuard(CoroutineUpackFiles(zipBytes)));
 
         yield return new WaitForEndOfFrame();
     }
@@ -203,19 +231,25 @@ public class CUnpackManager : MonoBehaviour
                     int size = 4096;
                     byte[] data = new byte[size];
 
-                    while (true)
+                    try
                     {
-                        size = stream.Read(data, 0, data.Length);
-                        if (size > 0)
+                        while (true)
                         {
-                            stream_.Write(data, 0, size);
-                        }
-                        else
-                        {
-                            break;
+                            size = stream.Read(data, 0, data.Length);
+                            if (size > 0)
+                            {
+                                stream_.Write(data, 0, size);
+                            }
+                            else
+                            {
+                                break;
+                            }
                         }
                     }
-                    stream_.Close();
+                    finally
+                    {
+                        stream_.Close();
+                    }
 
                 }
 

@@ -49,10 +49,10 @@ public class CVoiceManager
 
     public void Login(string strNickname, string strServerID, string strToken)
     {
-        // The doubled braces are escapes so that string.Format outputs literal JSON braces. The
-        // token is used as the uid.
-        string sdjsonstr = "{{\"nickname\":\"{0}\",\"uid\":\"{1}\"}}";
-        string sd = string.Format(sdjsonstr, strNickname, strToken);
+        // The doubled braces are escapes so that string.Format outputs literal JSON braces; the
+        // values are JSON-encoded strings, quotes included. The token is used as the uid.
+        string sdjsonstr = "{{\"nickname\":{0},\"uid\":{1}}}";
+        string sd = string.Format(sdjsonstr, BestHTTP.JSON.Json.Encode(strNickname), BestHTTP.JSON.Json.Encode(strToken));
         string[] address = new string[] { strServerID, strToken };
         MonoSingleton<YunVaImSDK>.instance.YunVaOnLogin(sd, strServerID, address, 1, LoginCb);
         DB.LogError("voice login");
@@ -95,10 +95,11 @@ public class CVoiceManager
 
     public void RecordStop(bool pBool)
     {
-        // Key and path are copied now because a new RecordStart may overwrite the fields before
-        // the callback runs.
+        // Key, path and start time are copied now because a new RecordStart may overwrite the
+        // fields before the callback runs.
         string strKey = voiceKey;
         string strFilePath = voiceFilePath;
+        long startTime = startRecordTime;
         MonoSingleton<YunVaImSDK>.instance.RecordStopRequest((ImRecordStopResp resp) => 
         {
             // With false, the recording is stopped and dropped: it is not uploaded and no length
@@ -108,9 +109,8 @@ public class CVoiceManager
 
             if (!string.IsNullOrEmpty(resp.strfilepath))
             {
-                // The length is whole seconds, truncated from the live startRecordTime field.
-                // Example: 2700 ms gives 2.
-                uint length = (uint)((Util.getMs() - startRecordTime) / 1000);
+                // The length is whole seconds, truncated. Example: 2700 ms gives 2.
+                uint length = (uint)((Util.getMs() - startTime) / 1000);
                 CLuaManager.getInstance().CallFunction("voice_mgr.OnRecordTimeLen", strKey, length);
 
                 // Recognition runs only after a successful upload, so a speech result always

@@ -65,7 +65,7 @@ public class CamPathTween : MonoBehaviour
             {
                 ParseFormatToPath();
             }
-            else
+            else if (pPathStr != null)
             {
                 formatStr = pPathStr;
                 ParseFormatToPath();
@@ -76,11 +76,10 @@ public class CamPathTween : MonoBehaviour
             ParsePathToFormat();
         }
 
-        if (curPath == null) 
-        {
-            if (pathStr == null) { return; }
-            parseStrPath(pathStr);
-        }
+        // A new path replaces one still running and starts from its first point.
+        if (pathStr == null) { return; }
+        parseStrPath(pathStr);
+        curPathIndex = 0;
 
         // Following is switched off first, or the follow camera would overwrite the path pose in
         // LateUpdate.
@@ -91,7 +90,8 @@ public class CamPathTween : MonoBehaviour
     private void GetNextNode()
     {
         // After the last point the path clears itself, which restores following when
-        // EndResetMainCam is set.
+        // EndResetMainCam is set. Null slots left by empty entries are skipped.
+        while (curPathIndex < curPath.Length && curPath[curPathIndex] == null) curPathIndex++;
         if (curPathIndex >= curPath.Length)
         {
             isTween = false;
@@ -177,8 +177,8 @@ public class CamPathTween : MonoBehaviour
         float num1;
         float num2;
         float num3;
-        // Angles above 180 are turned into negatives, so 350 becomes -10 before the difference is
-        // taken.
+        // Angles above 180 are turned into negatives, so 350 becomes -10, and the difference is
+        // taken the short way round: from 10 to 350 turns -20 degrees.
         if (zFrom.x > 180)
             num1 = zFrom.x - 360;
         else
@@ -191,8 +191,8 @@ public class CamPathTween : MonoBehaviour
             num3 = zFrom.z - 360;
         else
             num3 = zFrom.z;
-        float x = zFrom.x + (((zTo.x - num1) * zRate));
-        float y = zFrom.y + (((zTo.y - num2) * zRate));
+        float x = zFrom.x + ((Mathf.DeltaAngle(num1, zTo.x) * zRate));
+        float y = zFrom.y + ((Mathf.DeltaAngle(num2, zTo.y) * zRate));
         Vector3 vec = new Vector3(x, y, num3);
         return vec;
     }
@@ -205,13 +205,14 @@ public class CamPathTween : MonoBehaviour
         curPath = new PointPath[num];
         string str;
         string[] strArray;
+        System.IFormatProvider invariant = System.Globalization.CultureInfo.InvariantCulture;
         for (int i = 0; i < num; i++)
         {
             str = pPathStr[i];
             if (str != null && str != string.Empty)
             {
                 strArray = str.Split(',');
-                curPath[i] = new PointPath(float.Parse(strArray[0]), float.Parse(strArray[1]), float.Parse(strArray[2]), float.Parse(strArray[3]), float.Parse(strArray[4]),float.Parse(strArray[5]),float.Parse(strArray[6]));
+                curPath[i] = new PointPath(float.Parse(strArray[0], invariant), float.Parse(strArray[1], invariant), float.Parse(strArray[2], invariant), float.Parse(strArray[3], invariant), float.Parse(strArray[4], invariant),float.Parse(strArray[5], invariant),float.Parse(strArray[6], invariant));
             }
         }
     }

@@ -47,7 +47,7 @@ public class SoundPlayer:MonoBehaviour
 		if (playerMode == PlayerMode.LOOP)		audioSource.loop = true;
 		else									audioSource.loop = false;
 
-        if (isPlayAwake)                        audioSource.Play();
+        if (isPlayAwake)                        { audioSource.Play(); m_isPlay = true; }
 
         // Captures the authored volume once so Update can scale it by the global volume without
         // compounding.
@@ -79,7 +79,7 @@ public class SoundPlayer:MonoBehaviour
         //如果是音乐,根据音乐开关判断是否开启
         if (CSoundsManager.getInstance().musicOff && clipName.IndexOf("wav_m_") >= 0) return;
         //如果是音效,根据音效开关判断是否开启
-        if (CSoundsManager.getInstance().soundOff && name.IndexOf("wav_m_") < 0) return;
+        if (CSoundsManager.getInstance().soundOff && clipName.IndexOf("wav_m_") < 0) return;
         // Re-enables the component because ONCE players disable themselves after finishing.
         if (!enabled) enabled = true;
 		audioSource.Play();

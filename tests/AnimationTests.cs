@@ -108,7 +108,10 @@ public class AnimationTests
         TestWorld.Frames(10, 0.1f);
         Assert.False(am.CurrentAnimation.IsOver);
         am.ContinueAnimation();
-        Assert.True(ava.m_animation.isPlaying);
+        // The paused clip goes on where it was paused.
+        Assert.True(ava.m_animation.IsPlaying("run"));
+        Assert.True(ava.m_animation["run"].time > 0);
+        Assert.Equal(am.CurrentAnimation.m_fTimePlay, ava.m_animation["run"].time);
         TestWorld.Frames(4, 0.1f);
         Assert.True(am.CurrentAnimation.IsOver);
 

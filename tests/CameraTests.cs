@@ -202,13 +202,15 @@ public class CameraTests
         CamPathTween path = cam.gameObject.AddComponent<CamPathTween>();
         path.EndResetMainCam = false;
         TestWorld.Frames(1);
-        path.pathStr = new[] { "0,4,-8,0,0,0.5,0", "8,4,0,0,0,0.5,0" };
+        // An empty entry is skipped; the turn to 350 degrees goes the short way round.
+        path.pathStr = new[] { "", "0,4,-8,0,350,0.5,0", "8,4,0,0,0,0.5,0" };
         path.IsTrigger = true;
         path.enabled = true;
         Tick(cam, 3, 0.125f);
         Assert.False(cam.IsFollow);
         Assert.True(cam.GetComponent<MotionBlur>().enabled);
         Near(new Vector3(0, 2, -4), cam.transform.position);
+        Assert.Equal(-5f, Mathf.DeltaAngle(0, cam.transform.localEulerAngles.y), 2);
 
         path.EndTween();
         Assert.False(cam.GetComponent<MotionBlur>().enabled);
@@ -219,6 +221,20 @@ public class CameraTests
         path.ResetMainCam();
         Tick(cam, 1);
         Near(Behind(10, 40), cam.transform.position);
+
+        // With isUseFormatStr the trigger plays formatStr, and the same path again once it is used.
+        path.isUseFormatStr = true;
+        path.formatStr = "0,1,0,0,0,0.25,0";
+        for (int i = 0; i < 2; i++)
+        {
+            cam.transform.position = Vector3.zero;
+            path.IsTrigger = true;
+            path.enabled = true;
+            Tick(cam, 2, 0.125f);
+            Near(new Vector3(0, 0.5f, 0), cam.transform.position);
+            Tick(cam, 3, 0.125f);
+            Assert.False(path.enabled);
+        }
     }
 
     [Fact]

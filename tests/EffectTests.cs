@@ -125,7 +125,14 @@ public class EffectTests
         TestWorld.Frames(3, 0.25f);
         Assert.Equal(0.5f, Time.timeScale);
         Assert.Equal(0.125f, Time.deltaTime);
-        Time.timeScale = 1;
+        // Back to 1 when the effect ends (2 s of scaled time) and when it is stopped.
+        TestWorld.Frames(16, 0.25f);
+        Assert.Equal(1f, Time.timeScale);
+        ts.Play();
+        TestWorld.Frames(3, 0.25f);
+        ts.Stop();
+        TestWorld.Frames(1, 0.25f);
+        Assert.Equal(1f, Time.timeScale);
 
         var post = new GameObject("post").AddComponent<CEPostBase>();
         Assert.Null(post.material);

@@ -65,6 +65,8 @@ public class SoundTests
         m.StopAll();
         Assert.False(music.isPlay);
 
+        // The music clip is told by its name, not by the object's.
+        music.gameObject.name = "town";
         m.soundOff = true;
         m.playSound("wav_hit");
         m.playSound("wav_m_town");

@@ -85,6 +85,31 @@ public class UnpackTests
     }
 
     [Fact]
+    public void ACorruptZipFailsWithoutItsCallbackAndTheQueueGoesOn()
+    {
+        TestWorld.Reset();
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        string dir = TestWorld.TempDir();
+        string bad = Zip(dir, "bad.zip", "a.txt=AAAA", "b.txt=B");
+        byte[] bytes = File.ReadAllBytes(bad);
+        // The local header's CRC no longer matches the data.
+        bytes[14] ^= 0xff;
+        File.WriteAllBytes(bad, bytes);
+        string good = Zip(dir, "good.zip", "c.txt=C");
+        List<string> done = new List<string>();
+        CUnpackManager.GetInstance().UnpackZip(bad, dir + "/", d => done.Add("bad"));
+        CUnpackManager.GetInstance().UnpackZip(good, dir + "/", d => done.Add("good"), false);
+        RunUntil(() => done.Count == 1);
+        TestWorld.Frames(3);
+
+        Assert.Equal(new[] { "good" }, done);
+        Assert.Contains("Unpack fail: " + bad, log.ToString());
+        Assert.True(File.Exists(bad));
+        Assert.Null(GameObject.Find("LoadSlider"));
+    }
+
+    [Fact]
     public void FirstInstallUnpacksTheBundledZipBeforeTheCallback()
     {
         TestWorld.Reset();

@@ -22,7 +22,8 @@ public class VoiceTests
     {
         StringWriter log = Start(out string voice);
         CVoiceManager v = CVoiceManager.getInstance();
-        v.Login("ann", "s1", "tok");
+        // A quote in the nickname is encoded, so the login JSON stays whole.
+        v.Login("a\"nn", "s1", "tok");
         v.RecordStart();
         TestWorld.Frames(1);
         Thread.Sleep(1100);
@@ -47,7 +48,6 @@ public class VoiceTests
     {
         StringWriter log = Start(out string voice);
         CVoiceManager v = CVoiceManager.getInstance();
-        v.Login("a\"b", "s1", "tok");
         v.RecordStart();
         v.RecordStop(false);
         v.RecordStop(true);
@@ -59,10 +59,8 @@ public class VoiceTests
         v.RecordStop(true);
         TestWorld.Frames(1);
 
-        Assert.Contains("voice login fail", log.ToString());
         Assert.Matches(@"voice_mgr.OnRecordAndUploadFail\t\t\d{13}\n", log.ToString());
         Assert.Equal(2, log.ToString().Split("OnRecordTimeLen").Length);
-        Assert.DoesNotContain("OnLoginSucc", log.ToString());
         Assert.DoesNotContain("OnRecordAndUploadSucc", log.ToString());
     }
 }

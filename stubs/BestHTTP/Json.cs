@@ -1,5 +1,5 @@
-// Stand-in for the BestHTTP HTTP library's JSON decoder (BestHTTP.JSON.Json); only Decode is called.
-// The parsing itself is done by System.Text.Json.
+// Stand-in for the BestHTTP HTTP library's JSON coder (BestHTTP.JSON.Json); Decode and Encode are
+// called. The parsing and writing are done by System.Text.Json.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -18,6 +18,12 @@ namespace BestHTTP.JSON
                 using (JsonDocument doc = JsonDocument.Parse(json)) return Convert(doc.RootElement);
             }
             catch (JsonException) { return null; }
+        }
+
+        // A value as JSON text: a string comes back quoted and escaped.
+        public static string Encode(object json)
+        {
+            return JsonSerializer.Serialize(json);
         }
 
         private static object Convert(JsonElement e)
