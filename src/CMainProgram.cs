@@ -29,7 +29,7 @@ public class CMainProgram : MonoBehaviour
 	{
         SetResolution();
         m_instance = this;
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         Application.targetFrameRate = GlobalPath.frameLimit;
         GameData.getInstance();
     }

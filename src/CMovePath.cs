@@ -25,7 +25,7 @@ public class CMovePath : MonoBehaviour
         if (m_instance == null)
         {
             GameObject g = CCameraControl.GetInstance().mainCamera.gameObject;
-            m_instance = (CMovePath)g.AddComponent<CMovePath>();
+            m_instance = g.AddComponent<CMovePath>();
             // The mask is set only when the instance is first created; before that it stays -1.
             m_tmpMapMask = 1 << LayerMask.NameToLayer("Map");
 

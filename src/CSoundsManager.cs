@@ -63,7 +63,7 @@ public class CSoundsManager : MonoBehaviour
         // "wav_m_".
         if( m_dicAudio.ContainsKey(_name) )
         {
-            SoundPlayer sound = m_dicAudio[_name] as SoundPlayer;
+            SoundPlayer sound = m_dicAudio[_name];
             if( sound != null ) 
             {
                 sound.play();
@@ -88,7 +88,7 @@ public class CSoundsManager : MonoBehaviour
         {
             // The name must already be in m_dicAudio, or the indexer throws; both callers add or
             // check it first.
-            m_curBGMusic = (SoundPlayer)m_dicAudio[name];
+            m_curBGMusic = m_dicAudio[name];
         }
     }
 
@@ -109,7 +109,7 @@ public class CSoundsManager : MonoBehaviour
             GameObject sound_Go = (GameObject)info.data;
             if(sound_Go != null)
             {
-                SoundPlayer sound = sound_Go.GetComponent<SoundPlayer>() as SoundPlayer;
+                SoundPlayer sound = sound_Go.GetComponent<SoundPlayer>();
                 
                 
                 // Loads with no SoundPlayer or no clip are never cached, so the next playSound for
@@ -132,7 +132,7 @@ public class CSoundsManager : MonoBehaviour
     {
         if(m_dicAudio.ContainsKey(_name))
         {
-            Destroy( ((SoundPlayer)m_dicAudio[_name]).gameObject );
+            Destroy( m_dicAudio[_name].gameObject );
             m_dicAudio.Remove(_name);
         }
     }
@@ -148,7 +148,7 @@ public class CSoundsManager : MonoBehaviour
 
         if (m_dicAudio.ContainsKey(_name))
         {
-            SoundPlayer sound = m_dicAudio[_name] as SoundPlayer;
+            SoundPlayer sound = m_dicAudio[_name];
             if (sound != null)
             {
                 sound.stop();
@@ -162,7 +162,7 @@ public class CSoundsManager : MonoBehaviour
     {
         if(m_dicAudio.ContainsKey(_name))
         {
-            SoundPlayer sound = m_dicAudio[_name] as SoundPlayer;
+            SoundPlayer sound = m_dicAudio[_name];
             if(sound != null)
             {
                 sound.setVolume(_value);
@@ -175,7 +175,7 @@ public class CSoundsManager : MonoBehaviour
     {
         if(m_dicAudio.ContainsKey(_name))
         {
-            SoundPlayer sound = m_dicAudio[_name] as SoundPlayer;
+            SoundPlayer sound = m_dicAudio[_name];
             return sound;
         }
         else
@@ -230,7 +230,7 @@ public class CSoundsManager : MonoBehaviour
     {
         foreach (string item in m_dicAudio.Keys)
         {
-            SoundPlayer sound = m_dicAudio[item] as SoundPlayer;
+            SoundPlayer sound = m_dicAudio[item];
 
             if (sound != null)
             {
@@ -254,7 +254,7 @@ public class CSoundsManager : MonoBehaviour
                 continue;
             }
 
-            SoundPlayer sound = m_dicAudio[item] as SoundPlayer;
+            SoundPlayer sound = m_dicAudio[item];
 
             if (sound != null)
             {
@@ -328,12 +328,12 @@ public class CSoundsManager : MonoBehaviour
         SoundPlayer tSound = null;
         if (m_dicAudio.ContainsKey(pStrSoundName))
         {
-            tSound = m_dicAudio[pStrSoundName] as SoundPlayer;
+            tSound = m_dicAudio[pStrSoundName];
         }
         else
         {
             GameObject tObj =(GameObject)Instantiate(Resources.Load( "wav/"+pStrSoundName));
-            tSound = tObj.GetComponent<SoundPlayer>() as SoundPlayer;
+            tSound = tObj.GetComponent<SoundPlayer>();
             tSound.name = pStrSoundName;
             m_dicAudio.Add(pStrSoundName, tSound);
         }
