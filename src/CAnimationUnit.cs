@@ -105,7 +105,7 @@ public class CAnimationUnit
         set
         {
             // Any string other than CM_CROSSFABE switches cross-fading off.
-            isCrossMode = value == CM_CROSSFABE ? true : false;
+            isCrossMode = value == CM_CROSSFABE;
         }
     }
     public void SetClipLength(float pClipLength)

@@ -257,8 +257,7 @@ public class CAvatar : MonoBehaviour {
         if(avatarCapsule.capsuleType == CAvatarCapsule.CapsuleType.ControllerCapsule)
         {
             //  采用移动控制器
-            CharacterController charac;
-            charac = avatar.GetComponent<CharacterController>();
+            CharacterController charac = avatar.GetComponent<CharacterController>();
             if (charac == null)
             {
                 charac = avatar.AddComponent<CharacterController>();
@@ -269,8 +268,7 @@ public class CAvatar : MonoBehaviour {
         else
         {
             //  采用罩子碰撞器
-            CapsuleCollider capsuleColider = avatar.AddComponent<CapsuleCollider>();
-            m_capsuleController = capsuleColider;
+            m_capsuleController = avatar.AddComponent<CapsuleCollider>();
         }
     }
 	

@@ -60,7 +60,7 @@ public class CAvatarHeadUIManager : MonoBehaviour
 
     public CAvatarHead GetUIComp(string uid)
     {
-        CAvatarHead head = null;
+        CAvatarHead head;
         m_dicHead.TryGetValue(uid, out head);
         return head;
     }

@@ -96,9 +96,7 @@ public class CEController : MonoBehaviour
 
         for (int i = 0; i < m_particles.Length; i++)
         {
-            ParticleSystem p = m_particles[i];
-
-			p.Play();
+            m_particles[i].Play();
         }
         for (int i = 0; i < m_renderers.Length; i++)
         {
@@ -118,8 +116,7 @@ public class CEController : MonoBehaviour
 
         for (int i = 0; i < m_particles.Length; i++)
         {
-            ParticleSystem p = m_particles[i];
-            p.Stop();
+            m_particles[i].Stop();
         }
         for (int i = 0; i < m_renderers.Length; i++)
         {

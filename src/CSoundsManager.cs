@@ -175,8 +175,7 @@ public class CSoundsManager : MonoBehaviour
     {
         if(m_dicAudio.ContainsKey(_name))
         {
-            SoundPlayer sound = m_dicAudio[_name];
-            return sound;
+            return m_dicAudio[_name];
         }
         else
             return null;

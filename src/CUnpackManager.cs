@@ -174,9 +174,8 @@ public class CUnpackManager : MonoBehaviour
         yield return new WaitForEndOfFrame();
 
         // 载入文件
-        byte[] zipBytes = null;
         // The whole archive is held in memory while it is extracted.
-        zipBytes = File.ReadAllBytes(filePath);
+        byte[] zipBytes = File.ReadAllBytes(filePath);
 
         yield return new WaitForEndOfFrame();
 

@@ -191,10 +191,9 @@ public class CamPathTween : MonoBehaviour
             num3 = zFrom.z - 360;
         else
             num3 = zFrom.z;
-        float x = zFrom.x + ((Mathf.DeltaAngle(num1, zTo.x) * zRate));
-        float y = zFrom.y + ((Mathf.DeltaAngle(num2, zTo.y) * zRate));
-        Vector3 vec = new Vector3(x, y, num3);
-        return vec;
+        float x = zFrom.x + Mathf.DeltaAngle(num1, zTo.x) * zRate;
+        float y = zFrom.y + Mathf.DeltaAngle(num2, zTo.y) * zRate;
+        return new Vector3(x, y, num3);
     }
     /// <summary>
     /// Each entry needs seven comma-separated numbers; an empty entry leaves a null slot.

@@ -76,9 +76,7 @@ public class SceneCameraTest : MonoBehaviour
         // camera sits distanceZ behind the target along its own forward and faces it.
         Quaternion yaw = Quaternion.Euler(angleX, angleY, angleZ);
         Vector3 disVecotr = new Vector3(distanceX, distanceY, -distanceZ);
-        Vector3 rotationVaule = yaw * disVecotr;
-        Vector3 position = rotationVaule + roleTF.position;
-        mCameraTF.position = position;
+        mCameraTF.position = yaw * disVecotr + roleTF.position;
         mCameraTF.rotation = yaw;
     }
     /// <summary>

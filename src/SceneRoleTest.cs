@@ -25,8 +25,7 @@ public class SceneRoleTest : MonoBehaviour {
             return;
         }
         // Caps the frame rate at 60 so each step is about speed/60 units.
-        int num = 60;
-        Application.targetFrameRate = num;
+        Application.targetFrameRate = 60;
         mRoleCC = this.GetComponent<CharacterController>();
         mRoleAn = this.GetComponent<Animation>();
         mRoleTF = this.transform;
