@@ -139,8 +139,8 @@ public class CAnimationUnit
     public void AddClipEvent(string strName, string strEventID, float fTriggerRatio,string strEfxset="")
     {
         CClipEvent clipE = new CClipEvent(strName, strEventID, fTriggerRatio);
-        bool bEE = false;
-        bool bFF = false;
+        bool bReplaced = false;
+        bool bSameParams = false;
         if (!string.IsNullOrEmpty(strEfxset))
         {
             string[] strParSet = strEfxset.Split(new char[]{';'}, System.StringSplitOptions.RemoveEmptyEntries);
@@ -154,27 +154,27 @@ public class CAnimationUnit
         // duplicates by name are allowed.
         for (int i = 0; i < m_listClipEvent.Count; i++)
         {
-            bFF = false;
+            bSameParams = false;
             if (m_listClipEvent[i].m_strParamSet != null && clipE.m_strParamSet != null && m_listClipEvent[i].m_strParamSet.Length == clipE.m_strParamSet.Length)
             {
-                bFF = true;
+                bSameParams = true;
                 for (int f = 0; f < m_listClipEvent[i].m_strParamSet.Length;f++ )
                 {
                     if (m_listClipEvent[i].m_strParamSet[f] != clipE.m_strParamSet[f])
                     {
-                        bFF = false;
+                        bSameParams = false;
                         break;
                     }
                 }
             }
-            if (m_listClipEvent[i].m_strEventID == strEventID && bFF)
+            if (m_listClipEvent[i].m_strEventID == strEventID && bSameParams)
             {
-                bEE = true;
+                bReplaced = true;
                 m_listClipEvent[i] = clipE;
                 break;
             }
         }
-        if (!bEE)
+        if (!bReplaced)
             m_listClipEvent.Add(clipE);
         m_loopTime = loopTime;
     }

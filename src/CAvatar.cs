@@ -90,10 +90,10 @@ public class CAvatar : MonoBehaviour {
             m_transform = transform;
             moveMotion.avatar = avatar;
             m_smr = avatar.GetComponent<SkinnedMeshRenderer>();
-            // The Animation component must be assigned before Bulid, which otherwise leaves the
+            // The Animation component must be assigned before Build, which otherwise leaves the
             // clip list empty.
             initAnimationMotion();
-            animationMotion.Bulid(false);
+            animationMotion.Build(false);
             animationMotion.OnAwake();
             moveMotion.onAwake();
             moveMotion.animationMotion = animationMotion;

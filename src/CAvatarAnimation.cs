@@ -62,7 +62,7 @@ public class CAvatarAnimation
     }
     //创建动画动作以及绑定字典	
     [DoNotToLua]
-    public void Bulid(bool isAdd)
+    public void Build(bool isAdd)
     {
         listAnimation.Clear();
         if(m_animation == null)
@@ -73,13 +73,13 @@ public class CAvatarAnimation
         while (item.MoveNext())
         {
             AnimationState unit = (AnimationState)item.Current;
-            CAnimationUnit curAnimaton = new CAnimationUnit(unit.clip.name, unit.clip.length, uid);
-            listAnimation.Add(curAnimaton);
+            CAnimationUnit curAnimation = new CAnimationUnit(unit.clip.name, unit.clip.length, uid);
+            listAnimation.Add(curAnimation);
             if (isAdd)
             {
                 if (unit.clip.name.Contains("skill") || unit.clip.name.Contains("attack"))
                 {
-                    curAnimaton.AddClipEvent("0", "FIGHT_SHOW_EFFECT", 0, "1");
+                    curAnimation.AddClipEvent("0", "FIGHT_SHOW_EFFECT", 0, "1");
                 }
             }
         }
@@ -164,7 +164,7 @@ public class CAvatarAnimation
         m_curAnimation = m_playList[0];
         m_playList.RemoveAt(0);
         m_curAnimation.Reset();
-        PlayAniamtionClip();
+        PlayAnimationClip();
     }
 
     //外部调用播放指定的动作名称
@@ -189,7 +189,7 @@ public class CAvatarAnimation
         //设置动作完成回调
         m_callback = eCall;
         //播放动作
-        PlayAniamtionClip(pSpeed);
+        PlayAnimationClip(pSpeed);
     }
     [DoNotToLua]
     //继续播放 
@@ -239,7 +239,7 @@ public class CAvatarAnimation
     }
 
     //真正控制对象体播放动作
-    protected void PlayAniamtionClip(float pSpeed = 1)
+    protected void PlayAnimationClip(float pSpeed = 1)
     {
         // m_curAnimation is not checked here; callers must set it first.
         if (m_animation == null) return;
