@@ -13,7 +13,7 @@ public class CCameraControl : MonoBehaviour {
     private static CCameraControl m_instance;
     private float m_angleX = 40;
     private bool m_isFollow = true;
-    private Vector3 m_tmpPos = new Vector3(1, 0, 0);
+    private Vector3 m_rotateAxis = new Vector3(1, 0, 0);
     private Vector3 m_deltaPos = Vector3.zero;
     private float m_distance;
     /// <summary>
@@ -80,7 +80,7 @@ public class CCameraControl : MonoBehaviour {
             m_transform.position = m_targetTrans.position;
             m_transform.position -= Vector3.forward * m_distance;
             m_transform.LookAt(m_targetTrans.position, Vector3.up);
-            m_transform.RotateAround(m_targetTrans.position, m_tmpPos, m_angleX);
+            m_transform.RotateAround(m_targetTrans.position, m_rotateAxis, m_angleX);
             // The shake is applied after the pose is rebuilt, so its offset never builds up across
             // frames.
             if (m_vibrateInfo.isVibrating)
@@ -155,8 +155,8 @@ public class CCameraControl : MonoBehaviour {
         if (m_timerId != 0) { SLua.LuaTimer.del(m_timerId); }
         // Steps of at most 0.2 units that end on the value: going from 10 to 11 gives 5 steps,
         // from 10 to 10.5 gives 3 of 1/6 each, ticked every 20 ms by the Lua timer.
-        float time = 0.2f;
-        m_num = Mathf.CeilToInt(CMathX.Abs(pValue - m_distance) / time);
+        float maxStep = 0.2f;
+        m_num = Mathf.CeilToInt(CMathX.Abs(pValue - m_distance) / maxStep);
         m_step = (pValue - m_distance) / m_num;
         // Any running tween is deleted first so only one timer changes m_distance.
         m_timerId = SLua.LuaTimer.add(SLua.LuaSvr.mainState.L, 0, 20, TweenDistance);

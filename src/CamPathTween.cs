@@ -174,44 +174,44 @@ public class CamPathTween : MonoBehaviour
     }
     private Vector3 LerpEuler(Vector3 zFrom, Vector3 zTo, float zRate)
     {
-        float num1;
-        float num2;
-        float num3;
+        float fromX;
+        float fromY;
+        float fromZ;
         // Angles above 180 are turned into negatives, so 350 becomes -10, and the difference is
         // taken the short way round: from 10 to 350 turns -20 degrees.
         if (zFrom.x > 180)
-            num1 = zFrom.x - 360;
+            fromX = zFrom.x - 360;
         else
-            num1 = zFrom.x;
+            fromX = zFrom.x;
         if (zFrom.y > 180)
-            num2 = zFrom.y - 360;
+            fromY = zFrom.y - 360;
         else
-            num2 = zFrom.y;
+            fromY = zFrom.y;
         if (zFrom.z > 180)
-            num3 = zFrom.z - 360;
+            fromZ = zFrom.z - 360;
         else
-            num3 = zFrom.z;
-        float x = zFrom.x + Mathf.DeltaAngle(num1, zTo.x) * zRate;
-        float y = zFrom.y + Mathf.DeltaAngle(num2, zTo.y) * zRate;
-        return new Vector3(x, y, num3);
+            fromZ = zFrom.z;
+        float x = zFrom.x + Mathf.DeltaAngle(fromX, zTo.x) * zRate;
+        float y = zFrom.y + Mathf.DeltaAngle(fromY, zTo.y) * zRate;
+        return new Vector3(x, y, fromZ);
     }
     /// <summary>
     /// Each entry needs seven comma-separated numbers; an empty entry leaves a null slot.
     /// </summary>
     private void parseStrPath(string[] pPathStr)
     {
-        int num = pPathStr.Length;
-        curPath = new PointPath[num];
-        string str;
-        string[] strArray;
+        int count = pPathStr.Length;
+        curPath = new PointPath[count];
+        string entry;
+        string[] values;
         System.IFormatProvider invariant = System.Globalization.CultureInfo.InvariantCulture;
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < count; i++)
         {
-            str = pPathStr[i];
-            if (str != null && str != string.Empty)
+            entry = pPathStr[i];
+            if (entry != null && entry != string.Empty)
             {
-                strArray = str.Split(',');
-                curPath[i] = new PointPath(float.Parse(strArray[0], invariant), float.Parse(strArray[1], invariant), float.Parse(strArray[2], invariant), float.Parse(strArray[3], invariant), float.Parse(strArray[4], invariant),float.Parse(strArray[5], invariant),float.Parse(strArray[6], invariant));
+                values = entry.Split(',');
+                curPath[i] = new PointPath(float.Parse(values[0], invariant), float.Parse(values[1], invariant), float.Parse(values[2], invariant), float.Parse(values[3], invariant), float.Parse(values[4], invariant),float.Parse(values[5], invariant),float.Parse(values[6], invariant));
             }
         }
     }
@@ -280,17 +280,17 @@ internal class PointPath
 {
     public Vector3 pos;
     public Vector3 euler;
-    public float EJ_X;
-    public float EJ_Y;
+    public float eulerX;
+    public float eulerY;
     public float tweenTime;
     public float stayTime;
-    public PointPath(float zX, float zY, float zZ, float zEJ_X, float zEJ_Y, float zTime1, float zTime2)
+    public PointPath(float zX, float zY, float zZ, float zEulerX, float zEulerY, float zTweenTime, float zStayTime)
     {
         pos.Set(zX, zY, zZ);
-        euler.Set(zEJ_X, zEJ_Y, 0);
-        EJ_X = zEJ_X;
-        EJ_Y = zEJ_Y;
-        tweenTime = zTime1;
-        stayTime = zTime2;
+        euler.Set(zEulerX, zEulerY, 0);
+        eulerX = zEulerX;
+        eulerY = zEulerY;
+        tweenTime = zTweenTime;
+        stayTime = zStayTime;
     }
 }

@@ -40,7 +40,7 @@ public class SceneCameraTest : MonoBehaviour
 	void LateUpdate () 
     {
         Mouse();
-        UpdateCarema();
+        UpdateCamera();
 	}
     void OnGUI()
     {
@@ -70,14 +70,14 @@ public class SceneCameraTest : MonoBehaviour
     }
 
 
-    void UpdateCarema()
+    void UpdateCamera()
     {
         // The offset is turned by the same rotation the camera takes, so with zero X/Y offsets the
         // camera sits distanceZ behind the target along its own forward and faces it.
-        Quaternion yaw = Quaternion.Euler(angleX, angleY, angleZ);
-        Vector3 disVecotr = new Vector3(distanceX, distanceY, -distanceZ);
-        mCameraTF.position = yaw * disVecotr + roleTF.position;
-        mCameraTF.rotation = yaw;
+        Quaternion rotation = Quaternion.Euler(angleX, angleY, angleZ);
+        Vector3 offset = new Vector3(distanceX, distanceY, -distanceZ);
+        mCameraTF.position = rotation * offset + roleTF.position;
+        mCameraTF.rotation = rotation;
     }
     /// <summary>
     /// Only one 360 step is applied before clamping. For example, 800 becomes 440 and then clamps

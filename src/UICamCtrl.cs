@@ -7,7 +7,7 @@ public class UICamCtrl : MonoBehaviour
     public float m_distance = 8f;
     public float m_rotationX = 45f;
 
-    Vector3 tmpPos = new Vector3(1, 0, 0);
+    Vector3 rotateAxis = new Vector3(1, 0, 0);
     void Update()
     {
         if (targetTransform == null)
@@ -20,7 +20,7 @@ public class UICamCtrl : MonoBehaviour
         transform.position = targetTransform.position;
         transform.position -= Vector3.forward * m_distance;
         transform.LookAt(targetTransform);
-        transform.RotateAround(targetTransform.position, tmpPos, m_rotationX);
+        transform.RotateAround(targetTransform.position, rotateAxis, m_rotationX);
     }
 
 }
