@@ -12,17 +12,17 @@ public class CESceneController : MonoBehaviour
     void Start()
     {
         m_transform = transform;
-        CEBase[] m_effects;
+        CEBase[] effects;
 
-        m_effects = m_transform.GetComponents<CEBase>();
-        for( int i=0;i<m_effects.Length;i++)
+        effects = m_transform.GetComponents<CEBase>();
+        for( int i=0;i<effects.Length;i++)
         {
-            m_effects[i].Play();
+            effects[i].Play();
         }
-        m_effects = m_transform.GetComponentsInChildren<CEBase>();
-        for (int i = 0; i < m_effects.Length; i++)
+        effects = m_transform.GetComponentsInChildren<CEBase>();
+        for (int i = 0; i < effects.Length; i++)
         {
-            m_effects[i].Play();
+            effects[i].Play();
         }
     }
 }

@@ -16,7 +16,7 @@ public class CESetActive : CEBase
     public float lifeTime = 10;
     public bool IsDisableWhileDone = false;
     protected bool isReStart = false;
-    float time_life_buf = 0;
+    float m_lifeTimeCur = 0;
     
     public override void Stop()
     {
@@ -62,14 +62,14 @@ public class CESetActive : CEBase
         if (isReStart)
         {
             Stop();
-            time_life_buf = 0;
+            m_lifeTimeCur = 0;
             IsPlay = true;
             isReStart = false;
         }
 
         if (IsPlay)
         {
-            if (time_life_buf < lifeTime)
+            if (m_lifeTimeCur < lifeTime)
             {
                 if (agoSet != null)
                 {
@@ -77,7 +77,7 @@ public class CESetActive : CEBase
                     {
                         // The comparison is strict and the timer starts at 0, so an entry with
                         // deltaTime 0 turns on at the second update.
-                        if (time_life_buf > agoSet[i].deltaTime && agoSet[i].go != null && (!agoSet[i].go.activeSelf))
+                        if (m_lifeTimeCur > agoSet[i].deltaTime && agoSet[i].go != null && (!agoSet[i].go.activeSelf))
                         {
                             agoSet[i].go.SetActive(true);
                         }
@@ -85,7 +85,7 @@ public class CESetActive : CEBase
                 }
                 // OnUpdate runs only within m_durationTimeTotal. In Once mode with a total of 2
                 // and lifeTime 10, an entry at deltaTime 3 is never reached.
-                time_life_buf += Time.deltaTime;
+                m_lifeTimeCur += Time.deltaTime;
             }
             else
             {

@@ -21,7 +21,7 @@ public class CJumpGlide : MonoBehaviour
     private float m_speedY;
     private float m_speedZ;
     private float m_allTime = 1.0f;
-    private float m_staryY;
+    private float m_startY;
     bool m_isInitCure;
     bool m_isInitLine;
     Vector3 m_vDirectionMove;
@@ -35,7 +35,7 @@ public class CJumpGlide : MonoBehaviour
         // Flight time is distance divided by speed, so a zero speed divides by zero. Example:
         // distance 20 at speed 10 gives 2 s.
         m_allTime = CMathX.Distance(m_startPos, m_endPos) / m_shotSpeed;
-        m_staryY = m_startPos.y;
+        m_startY = m_startPos.y;
         m_speedX = (m_endPos.x - m_startPos.x) / m_allTime;
         // The vertical launch speed is chosen so the arc lands exactly at the end height at
         // m_allTime. Example: dy 0, g -10, T 2 gives 10.
@@ -85,7 +85,7 @@ public class CJumpGlide : MonoBehaviour
         m_startPos.z += m_speedZ * Time.deltaTime;
         // y comes from the closed form y0 + v*t + g*t*t/2, so it does not build up per-frame error
         // the way x and z do.
-        m_startPos.y = m_staryY + m_speedY * m_time + 0.5f * m_gSpeed * m_time * m_time;
+        m_startPos.y = m_startY + m_speedY * m_time + 0.5f * m_gSpeed * m_time * m_time;
 
         m_transform.position = m_startPos;
         if (m_time >= m_allTime)

@@ -10,7 +10,7 @@ public class CMovePath : MonoBehaviour
 {
 
     private static CMovePath m_instance;
-    static int m_tmpMapMask = -1;
+    static int m_mapMask = -1;
 
     List<Vector3> sendPath = new List<Vector3>();
 
@@ -27,7 +27,7 @@ public class CMovePath : MonoBehaviour
             GameObject g = CCameraControl.GetInstance().mainCamera.gameObject;
             m_instance = g.AddComponent<CMovePath>();
             // The mask is set only when the instance is first created; before that it stays -1.
-            m_tmpMapMask = 1 << LayerMask.NameToLayer("Map");
+            m_mapMask = 1 << LayerMask.NameToLayer("Map");
 
         }
         return m_instance;
@@ -48,7 +48,7 @@ public class CMovePath : MonoBehaviour
         temPos.Set(x, -1000, z);
         tmpPos.Set(x, 1000, z);
         RaycastHit hit;
-        bool hited = Physics.Linecast(temPos, tmpPos, out hit, m_tmpMapMask);
+        bool hited = Physics.Linecast(temPos, tmpPos, out hit, m_mapMask);
 
         if (hited)
         {
@@ -68,16 +68,16 @@ public class CMovePath : MonoBehaviour
     /// 计算并缓存起路径数据到path变量
     /// path.corners：中文翻译为拐点
     /// </summary>
-    /// <param name="pStratPos"></param>
+    /// <param name="pStartPos"></param>
     /// <param name="pEndPos"></param>
     /// <returns></returns>
     [DoNotToLua]
-    private NavMeshPath GetMeshPath(Vector3 pStratPos, Vector3 pEndPos)
+    private NavMeshPath GetMeshPath(Vector3 pStartPos, Vector3 pEndPos)
     {
         path.ClearCorners();
 
         //寻路的核心算法，能自动计算出哪些障碍物并绕行
-        NavMesh.CalculatePath(pStratPos, pEndPos, m_tmpMapMask, path);
+        NavMesh.CalculatePath(pStartPos, pEndPos, m_mapMask, path);
         return path;
     }
 
@@ -85,12 +85,12 @@ public class CMovePath : MonoBehaviour
     /// 对上面的函数进行封闭只输出对应的3D路径点集合
     /// </summary>
     [DoNotToLua]
-    public List<Vector3> MovePath(Vector3 pStratPos, Vector3 pEndPos)
+    public List<Vector3> MovePath(Vector3 pStartPos, Vector3 pEndPos)
     {
         // The same list object is returned on every call, so the caller must copy it before
         // calling again.
         sendPath.Clear();
-        GetMeshPath(pStratPos, pEndPos);
+        GetMeshPath(pStartPos, pEndPos);
         for (int i = 0; i < path.corners.Length; i++)
         {
             sendPath.Add(path.corners[i]);
@@ -102,13 +102,13 @@ public class CMovePath : MonoBehaviour
     /// 对MovePath的包装,主要用于玩家点击点是否可以走,用于判断点击控制player移动
     /// 使用范围仅限客户端
     /// </summary>
-    /// <param name="pStratPos"></param>
+    /// <param name="pStartPos"></param>
     /// <param name="pEndPos"></param>
     /// <returns></returns>
-    public bool isCanMovePoint(Vector3 pStratPos, Vector3 pEndPos)
+    public bool isCanMovePoint(Vector3 pStartPos, Vector3 pEndPos)
     {
         // Overwrites the shared cached path that MovePath uses.
-        return NavMesh.CalculatePath(pStratPos, pEndPos, m_tmpMapMask, path);
+        return NavMesh.CalculatePath(pStartPos, pEndPos, m_mapMask, path);
     }
 
 

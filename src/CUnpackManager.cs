@@ -179,12 +179,12 @@ public class CUnpackManager : MonoBehaviour
 
         yield return new WaitForEndOfFrame();
 
-        StartCoroutine(CoroutineUnpackGuard(CoroutineUpackFiles(zipBytes)));
+        StartCoroutine(CoroutineUnpackGuard(CoroutineUnpackFiles(zipBytes)));
 
         yield return new WaitForEndOfFrame();
     }
 
-    IEnumerator CoroutineUpackFiles(byte[] zipBytes)
+    IEnumerator CoroutineUnpackFiles(byte[] zipBytes)
     {
         // 得到文件夹
         string unpackRoot = m_data.unpackRoot;
@@ -226,7 +226,7 @@ public class CUnpackManager : MonoBehaviour
                 if ((m_data.overwrite == true) ||
                     (m_data.overwrite == false && !File.Exists(path)))
                 {
-                    FileStream stream_ = File.Create(path);
+                    FileStream fileStream = File.Create(path);
                     int size = 4096;
                     byte[] data = new byte[size];
 
@@ -237,7 +237,7 @@ public class CUnpackManager : MonoBehaviour
                             size = stream.Read(data, 0, data.Length);
                             if (size > 0)
                             {
-                                stream_.Write(data, 0, size);
+                                fileStream.Write(data, 0, size);
                             }
                             else
                             {
@@ -247,7 +247,7 @@ public class CUnpackManager : MonoBehaviour
                     }
                     finally
                     {
-                        stream_.Close();
+                        fileStream.Close();
                     }
 
                 }

@@ -51,10 +51,10 @@ public class CVoiceManager
     {
         // The doubled braces are escapes so that string.Format outputs literal JSON braces; the
         // values are JSON-encoded strings, quotes included. The token is used as the uid.
-        string sdjsonstr = "{{\"nickname\":{0},\"uid\":{1}}}";
-        string sd = string.Format(sdjsonstr, BestHTTP.JSON.Json.Encode(strNickname), BestHTTP.JSON.Json.Encode(strToken));
+        string loginJsonFormat = "{{\"nickname\":{0},\"uid\":{1}}}";
+        string loginJson = string.Format(loginJsonFormat, BestHTTP.JSON.Json.Encode(strNickname), BestHTTP.JSON.Json.Encode(strToken));
         string[] address = new string[] { strServerID, strToken };
-        MonoSingleton<YunVaImSDK>.instance.YunVaOnLogin(sd, strServerID, address, 1, LoginCb);
+        MonoSingleton<YunVaImSDK>.instance.YunVaOnLogin(loginJson, strServerID, address, 1, LoginCb);
         DB.LogError("voice login");
     }
 

@@ -39,35 +39,35 @@ public class SceneRoleTest : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        bool b = false;
+        bool isMove = false;
 
         // Each key overwrites mDirection, so with several keys held the last one checked wins (D
         // over A over S over W). There is no diagonal.
         if (Input.GetKey(KeyCode.W))
         { 
             mDirection = mTarCamera.forward * Time.deltaTime * speed;
-            b =true;
+            isMove =true;
         }
 
         if (Input.GetKey(KeyCode.S))
         {
             mDirection = -mTarCamera.forward * Time.deltaTime * speed;
-            b = true;
+            isMove = true;
         }
 
         if (Input.GetKey(KeyCode.A))
         {
             mDirection = -mTarCamera.right * Time.deltaTime * speed;
-            b = true;
+            isMove = true;
         }
 
         if (Input.GetKey(KeyCode.D))
         {
             mDirection = mTarCamera.right * Time.deltaTime * speed;
-            b = true;
+            isMove = true;
         }
 
-        if (b)
+        if (isMove)
         {
             if (mCurAn != "run")
             {
