@@ -192,13 +192,10 @@ public class CMainProgram : MonoBehaviour
 
         m_mgrNet = CNetMonitor.getInstance();
 
-        //0
         m_mgrLua = CLuaManager.getInstance();
         m_mgrAvatar = CAvatarManager.getInstance();
         m_mgrPlayerMove = CPlayerMove.GetInstance();
-        //1
         m_mgrLua.InitLua("main");
-        //2
         m_instance.enabled = true;
         CLoadSlider.Instance().CallLoadingTextureInfo();
     }
