@@ -140,7 +140,6 @@ public class CAnimationUnit
     {
         CClipEvent clipE = new CClipEvent(strName, strEventID, fTriggerRatio);
         bool bReplaced = false;
-        bool bSameParams = false;
         if (!string.IsNullOrEmpty(strEfxset))
         {
             string[] strParSet = strEfxset.Split(new char[]{';'}, System.StringSplitOptions.RemoveEmptyEntries);
@@ -154,7 +153,7 @@ public class CAnimationUnit
         // duplicates by name are allowed.
         for (int i = 0; i < m_listClipEvent.Count; i++)
         {
-            bSameParams = false;
+            bool bSameParams = false;
             if (m_listClipEvent[i].m_strParamSet != null && clipE.m_strParamSet != null && m_listClipEvent[i].m_strParamSet.Length == clipE.m_strParamSet.Length)
             {
                 bSameParams = true;
